@@ -1,0 +1,68 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections;
+using SmartLocalization;
+
+/// <summary>
+/// Shows localized phrases in sequence with delays from time[]. An empty time[] shows only the
+/// first phrase.
+/// </summary>
+public class Outputtext : MonoBehaviour {
+	public string[] phrase;
+	public float[] time;
+	public Text show;
+	private LanguageManager thisMan;
+
+	private void OnEnable() {
+		if(thisMan == null) {
+			thisMan = LanguageManager.Instance;
+		}
+		// If the saved language fails to load, it falls back to "en-US".
+		try {
+			thisMan.ChangeLanguage(SettingsManager.singleton.language);
+		}
+		catch {
+			thisMan.ChangeLanguage("en-US");
+		}
+
+		if(time.Length==0) ShowInstantly();
+		else StartCoroutine(Show());
+	}
+
+	private IEnumerator Show() {
+		for(int i = 0; i < phrase.Length; i++) {
+			if (this.enabled == false){
+				break;
+			}
+			show.text = thisMan.GetTextValue(phrase[i]);
+			// time[i] is read for each phrase, so time needs at least as many entries as phrase.
+			if(time.Length != 0) yield return new WaitForSeconds(time[i]);
+		}
+		// Clears the text and disables this component at the end of the sequence.
+		show.transform.GetComponent<Text>().text = string.Empty;
+		transform.GetComponent<Outputtext>().enabled = false;
+		yield return null;
+	}
+
+	private void ShowInstantly() {
+		show.text = thisMan.GetTextValue(phrase[0]);
+	}
+
+	public void Stop() {
+		StopAllCoroutines();
+	}
+
+	// return translated text from localization file
+	public string GetPhrase() {
+		if(thisMan == null) {
+			thisMan = LanguageManager.Instance;
+		}
+		try {
+			thisMan.ChangeLanguage(SettingsManager.singleton.language);
+		}
+		catch {
+			thisMan.ChangeLanguage("en-US");
+		}
+		return thisMan.GetTextValue(phrase[0]);
+	}
+}
