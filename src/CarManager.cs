@@ -227,11 +227,10 @@ public class CarManager : MonoBehaviour
 
         yield return stepTimeUpdateDouble;
 
-        // Wraps the offset: with 5 cars and index 4, temp 6 becomes 5 - 1 - 5 + 4 = 3, which is
-        // not (4 + 2) mod 5.
+        // Wraps the offset around the ring: with 5 cars and index 4, temp 6 becomes (4 + 2) mod 5 = 1.
         if (temp > cars.Length - 1)
         {
-            temp = cars.Length - 1 - numberOfCars + tempIndex;
+            temp = temp % numberOfCars;
         }
         cars[temp].ShowDieEffect();
         cars[temp].DestroyCar();

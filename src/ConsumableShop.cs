@@ -19,8 +19,13 @@ public class ConsumableShop : MonoBehaviour {
 
 	private void Awake() {
 		purchaseManager = FindObjectOfType<PurchaseManager>();
-		// Subscribes to a static event that is never unsubscribed here.
+		// Subscribes to a static event; OnDestroy unsubscribes, so a shop of an earlier menu visit
+		// credits nothing.
 		PurchaseManager.OnPurchaseConsumable += PurchaseManager_OnPurchaseConsumable;
+	}
+
+	private void OnDestroy() {
+		PurchaseManager.OnPurchaseConsumable -= PurchaseManager_OnPurchaseConsumable;
 	}
 	
 	private void PurchaseManager_OnPurchaseConsumable(UnityEngine.Purchasing.PurchaseEventArgs args) {
