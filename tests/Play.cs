@@ -1,0 +1,60 @@
+// Test helper: starts the game afresh through the start program, with a new home folder for its
+// saves and the stand-ins as on a new device, and runs the start's commands.
+using System;
+using System.IO;
+using System.Linq;
+using AppodealAds.Unity.Api;
+using UnityEngine;
+using UnityEngine.Purchasing;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Play
+{
+    public static string Home;
+
+    /// <summary>Boots into the menu; keepHome starts again on the same device, as a next start.</summary>
+    public static void Start(bool keepHome = false)
+    {
+        Engine.Reset();
+        if (!keepHome) Home = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Application.persistentDataPath = Path.Combine(Home, ".config", "unity3d", "Studio", "Game");
+        Application.quitting = false;
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Engine.frameTime = 1f / 60f;
+        Social.localUser.authenticated = false;
+        Social.scores.Clear();
+        Social.achievements.Clear();
+        Appodeal.initializedTypes = 0;
+        Appodeal.shownInterstitials = 0;
+        UnityPurchasing.TestPays = false;
+        Program.Boot();
+    }
+
+    public static string Do(params string[] commands)
+    {
+        string screen = null;
+        foreach (string command in commands) screen = Program.Command(command);
+        return screen;
+    }
+
+    public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+    public static GameManager Game => GameManager.singleton;
+
+    /// <summary>From the menu into map 1, past the loading screen.</summary>
+    public static string EnterMap() => Do("click Accept", "click Play", "click Map1", "wait 1");
+
+    /// <summary>Taps the side of the nearest car, read from the screen as a player would.</summary>
+    public static string Hit()
+    {
+        string lanes = Program.Screen().Split('\n').First(l => l.StartsWith("cars ahead: "));
+        return Do("tap " + lanes.Split(' ')[2]);
+    }
+
+    public static string Miss()
+    {
+        string lanes = Program.Screen().Split('\n').First(l => l.StartsWith("cars ahead: "));
+        return Do("tap " + (lanes.Split(' ')[2] == "left" ? "right" : "left"));
+    }
+}
