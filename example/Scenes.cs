@@ -136,7 +136,6 @@ public static class Scenes
         shopUI.objName = Label("ItemName", shop.transform);
         shopUI.objLevel = Label("ItemLevel", shop.transform);
         shopUI.objLevelSlider = Bar("ItemLevelBar", shop.transform, 4);
-        shopUI.objCost = Label("Cost", shop.transform);
         shopUI.locked = Obj("Locked", shop.transform).AddComponent<Image>();
         shopUI.stars = Enumerable.Range(1, 3).Select(i => Label("Star" + i, shop.transform, "★").gameObject).ToArray();
         shopUI.newLevelPanel = Obj("NewLevel", shop.transform).AddComponent<Animator>();
@@ -153,7 +152,8 @@ public static class Scenes
         var buyUI = buy.gameObject.AddComponent<PurchaseButtonUI>();
         buyUI.arrowTop = Obj("UpgradeArrow", buy.transform);
         buyUI.coinImg = Obj("Coin", buy.transform);
-        buyUI.errorText = Label("BuyMessage", buy.transform);
+        // The price on the buy button doubles as its message (garage cap, distance to earn a car).
+        buyUI.errorText = shopUI.objCost = Label("Cost", buy.transform);
         buyUI.errorOutputtext = Obj("GarageWord", buy.transform, false).AddComponent<Outputtext>();
         buyUI.errorOutputtext.phrase = new[] { "Garage" };
         buyUI.errorOutputtext.time = new float[0];

@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using AppodealAds.Unity.Api;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -28,6 +29,8 @@ public static class Play
         Appodeal.initializedTypes = 0;
         Appodeal.shownInterstitials = 0;
         UnityPurchasing.TestPays = false;
+        // The store (and a paid receipt) lives in PurchaseManager's statics, which a new process drops.
+        typeof(PurchaseManager).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Program.Boot();
     }
 

@@ -76,7 +76,7 @@ public class SettingsSavesTests
     {
         Play.Start();
         Play.Do("click Options", "click Russian", "click Apply", "click CloseSettings");
-        Assert.Contains("BuyMessage: ГАРАЖ ★★", Play.Do("click Shop", "click Garages", "click Next", "click Next"));
+        Assert.Contains("Cost: ГАРАЖ ★★", Play.Do("click Shop", "click Garages", "click Next", "click Next"));
         Assert.Contains("Tip: Улучшай машину", Play.Do("click CloseShop", "click Play", "click Map1"));
         Assert.Contains("TutorialText: Нажимай слева или справа", Play.Do("wait 1"));
     }
@@ -124,7 +124,7 @@ public class SettingsSavesTests
             }
             Play.Game.playerData.cars[0] = 3; // above what garage 1 allows
             Play.Game.playerData.currentGarage = 1;
-            Assert.Contains("BuyMessage: " + garage, Play.Do("click Shop"));
+            Assert.Contains("Cost: " + garage, Play.Do("click Shop"));
             Play.Do("click CloseShop");
             Assert.Contains("TutorialText: " + tutorial, Play.EnterMap());
         }
