@@ -114,8 +114,10 @@ public class MenuTests
         UnityPurchasing.TestPays = true;
         Assert.Contains("PackCards: 2k", Play.Do("click BuyPack"));
         Assert.Contains("Cards: 2k", Play.Do("click ClosePacks"));
+        Play.Game.LoadSceneAsync(1); // a later menu visit: only its own shop credits a pack
+        Play.Do("wait 1", "click CardPacks", "click BuyPack");
         Play.Start(keepHome: true);
-        Assert.Equal(2000, Play.Game.cardsAmount);
+        Assert.Equal(2100, Play.Game.cardsAmount);
     }
 
     [Fact]
