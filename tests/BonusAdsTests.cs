@@ -83,11 +83,14 @@ public class BonusAdsTests
         s = Play.Do("tap left", "tap right", "wait 2"); // input is off; they knock cars away step by step and add time
         Assert.DoesNotContain("StartNewRound", s);
         Assert.True(Kills > kills + 10);
+        Assert.NotEmpty(Object.FindObjectsOfType<DestroyOnTime>()); // the knocked cars' wrecks
         Assert.True(Timer.value > 250);
         Play.Do("wait 1"); // for 3 s
         kills = Kills;
         Play.Hit();
         Assert.Equal(kills + 1, Kills);
+        Play.Do("wait 2");
+        Assert.Empty(Object.FindObjectsOfType<DestroyOnTime>()); // gone 2 s after
     }
 
     [Fact]

@@ -21,6 +21,7 @@ public static class Play
         if (!keepHome) Home = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Application.persistentDataPath = Path.Combine(Home, ".config", "unity3d", "Studio", "Game");
         Application.quitting = false;
+        Cursor.visible = true;
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Engine.frameTime = 1f / 60f;
         Social.localUser.authenticated = false;

@@ -20,6 +20,7 @@ public class RoundTests
         Assert.Contains("Cards: 2k", screen);
         Assert.Contains("CarName: Car 1", screen);
         Assert.Equal(321, Social.scores["YOUR_LEADERBOARD_ID"]);
+        Assert.False(Cursor.visible);
     }
 
     [Fact]
@@ -69,6 +70,7 @@ public class RoundTests
         Assert.Equal(full, time.value); // frozen before the first hit
         string second = start.Split('\n').First(l => l.StartsWith("cars ahead")).Split(' ')[3];
         string screen = Play.Hit();
+        Assert.Single(Play.Game.player.hitParticles, p => p.gameObject.activeSelf);
         Assert.Equal(second, screen.Split('\n').First(l => l.StartsWith("cars ahead")).Split(' ')[2]);
         Assert.DoesNotContain("TutorialText", screen);
         Assert.True(time.value < full + 60);
@@ -76,6 +78,8 @@ public class RoundTests
         Assert.Equal(1, Play.Game.player.GetCarsKilledNUmber() / 17);
         Assert.Contains($"Distance: {Play.Game.distance}", screen);
         Assert.Contains("Cards: 1", screen); // one card per 50 m
+        Play.Do("wait 0.5");
+        Assert.DoesNotContain(Play.Game.player.hitParticles, p => p.gameObject.activeSelf); // hit effects hide
     }
 
     [Fact]
