@@ -145,7 +145,6 @@ namespace UnityEngine
 
         public Transform root => parentValue == null ? this : parentValue.root;
         public Vector3 right => Vector3.right;
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
     }
 
@@ -524,7 +523,6 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public override string ToString() => $"({x:0.00}, {y:0.00}, {z:0.00})";
     }
 
     public struct Color
