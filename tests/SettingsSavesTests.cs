@@ -10,6 +10,9 @@ using Xunit;
 
 public class SettingsSavesTests
 {
+    /// <summary>The game's own folder in the home folder, beside .config.</summary>
+    static string GameFolder() => Directory.GetDirectories(Play.Home).Single(d => Path.GetFileName(d) != ".config");
+
     [Serializable] public class Forged { public int maxDistance = 999; }
 
     static (bool, bool) Lit(SettingsUI ui) => (ui.engButton.GetComponent<Outline>().enabled, ui.rusButton.GetComponent<Outline>().enabled);
@@ -140,7 +143,7 @@ public class SettingsSavesTests
         Play.Miss();
         Play.Do("wait 0.5", "click Menu", "wait 0.5", "click Prize");
         int best = Play.Game.playerStats.maxDistance, cards = Play.Game.cardsAmount;
-        string folder = Path.Combine(Play.Home, ".blockycarheroes");
+        string folder = GameFolder();
         Assert.Equal(new[] { "memorycache.bin", "shaderassets.bin" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(f => f));
         Play.Start(keepHome: true);
         string menu = Program.Screen();
@@ -153,7 +156,7 @@ public class SettingsSavesTests
     public void AFileOfAnotherTypeIsRefusedAndLoadingFallsBackToThePersistentPath()
     {
         Play.Start();
-        string folder = Path.Combine(Play.Home, ".blockycarheroes");
+        string folder = GameFolder();
         Write(Path.Combine(folder, "shaderassets.bin"), new Forged());
         Write(Path.Combine(Application.persistentDataPath, "shaderassets.bin"), new PlayerStats { maxDistance = 77 });
         Play.Start(keepHome: true);
@@ -171,7 +174,7 @@ public class SettingsSavesTests
     {
         Play.Start();
         Play.Game.SavePlayerStats();
-        string folder = Path.Combine(Play.Home, ".blockycarheroes");
+        string folder = GameFolder();
         Assert.Equal(2, Directory.GetFiles(folder).Length);
         Play.Game.DeletePlayerStats();
         Play.Game.DeletePlayerData();
