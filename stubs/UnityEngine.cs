@@ -24,8 +24,8 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Object other ? this == other : o is null && destroyed;
         public override int GetHashCode() => base.GetHashCode();
 
-        /// <summary>Takes effect at the end of the frame.</summary>
-        public static void Destroy(Object o) { if (o) Engine.toDestroy.Add(o); }
+        /// <summary>Destroys the object (the game only destroys GameObjects) at the end of the frame.</summary>
+        public static void Destroy(GameObject o) { if (o) Engine.toDestroy.Add(o); }
 
         public static void DontDestroyOnLoad(Object o) => Engine.GameObjectOf(o).transform.root.gameObject.dontDestroy = true;
 
@@ -77,7 +77,7 @@ namespace UnityEngine
             activeSelfValue = value;
             if (Engine.building || asset || destroyed) return;
             if (!was && activeInHierarchy) Engine.Wake(this);
-            else if (was && !value) Engine.Sleep(this, true);
+            else if (was && !value) Engine.Sleep(this);
         }
 
         public T AddComponent<T>() where T : Component, new()
@@ -224,7 +224,7 @@ namespace UnityEngine
     {
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<GameObject> built = new List<GameObject>();
-        internal static List<Object> toDestroy = new List<Object>();
+        internal static List<GameObject> toDestroy = new List<GameObject>();
         internal static List<Coroutine> coroutines = new List<Coroutine>();
         internal static List<(MonoBehaviour owner, string method, float time)> invokes = new List<(MonoBehaviour, string, float)>();
         internal static bool building;
@@ -294,11 +294,7 @@ namespace UnityEngine
 
         static void EndOfFrame()
         {
-            foreach (var o in toDestroy.ToList())
-            {
-                if (o is GameObject g) DestroyNow(g);
-                else if (o is Component c && c) { if (c is MonoBehaviour b) Disable(b); Send(c, "OnDestroy"); c.destroyed = true; c.gameObject.components.Remove(c); }
-            }
+            foreach (var g in toDestroy.ToList()) DestroyNow(g);
             toDestroy.Clear();
             var op = pendingLoad;
             if (op == null) return;
@@ -324,8 +320,7 @@ namespace UnityEngine
             try { SceneBuilder(index); }
             finally { building = false; }
             SceneManager.active = new Scene(index);
-            foreach (var g in built.Where(o => o.transform.parent == null && !o.asset).ToList())
-                if (g.activeInHierarchy) Wake(g);
+            foreach (var g in built.Where(o => o.transform.parent == null).ToList()) Wake(g);
             built.Clear();
             SceneManager.RaiseLoaded();
         }
@@ -379,7 +374,7 @@ namespace UnityEngine
         }
 
         /// <summary>OnDisable for each enabled behaviour; their coroutines stop.</summary>
-        internal static void Sleep(GameObject g, bool first) =>
+        internal static void Sleep(GameObject g) =>
             Walk(g, o =>
             {
                 foreach (var b in o.components.OfType<MonoBehaviour>().ToList())
@@ -406,7 +401,7 @@ namespace UnityEngine
         static void DestroyNow(GameObject g)
         {
             if (g.destroyed) return;
-            if (g.activeInHierarchy) Sleep(g, true);
+            if (g.activeInHierarchy) Sleep(g);
             Walk(g, o =>
             {
                 foreach (var c in o.components.ToList())
