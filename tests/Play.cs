@@ -49,16 +49,11 @@ public static class Play
     /// <summary>From the menu into map 1, past the loading screen.</summary>
     public static string EnterMap() => Do("click Accept", "click Play", "click Map1", "wait 1");
 
-    /// <summary>Taps the side of the nearest car, read from the screen as a player would.</summary>
-    public static string Hit()
-    {
-        string lanes = Program.Screen().Split('\n').First(l => l.StartsWith("cars ahead: "));
-        return Do("tap " + lanes.Split(' ')[2]);
-    }
+    /// <summary>The lane of the nearest car, read from the screen as a player would.</summary>
+    static string NearestLane() => Program.Screen().Split('\n').First(l => l.StartsWith("cars ahead: ")).Split(' ')[2];
 
-    public static string Miss()
-    {
-        string lanes = Program.Screen().Split('\n').First(l => l.StartsWith("cars ahead: "));
-        return Do("tap " + (lanes.Split(' ')[2] == "left" ? "right" : "left"));
-    }
+    /// <summary>Taps the side of the nearest car.</summary>
+    public static string Hit() => Do("tap " + NearestLane());
+
+    public static string Miss() => Do("tap " + (NearestLane() == "left" ? "right" : "left"));
 }
