@@ -235,6 +235,9 @@ public class BonusManager : MonoBehaviour
         // 2.5 s.
         bonusActivationTime = 12 / EnvironmentManager.singleton.GetWorldSpeed();
         bonusFadeTime = startBonusFadeTime + bonusActivationTime;
+        // A repeat pickup stopped the earlier run before it restored the step, so the doubling
+        // starts from the start step.
+        GameManager.singleton.SetStartDistanceStep();
         GameManager.singleton.SetDistanceStep(GameManager.singleton.GetDistanceStep() * 2);
         yield return bonusEffect;
         EnvironmentManager.singleton.SetStartSpeed();

@@ -377,7 +377,7 @@ public class GameManager : MonoBehaviour
             {
                 BinaryFormatter bf = new BinaryFormatter();
                 bf.Binder = new SaveDataBinder();
-                FileStream file = File.Open(dataPath + "/shaderassets.bin", FileMode.Open);
+                using FileStream file = File.Open(dataPath + "/shaderassets.bin", FileMode.Open);
                 playerStats = (PlayerStats)bf.Deserialize(file);
                 cardsAmount = playerStats.cards;
                 file.Close();
@@ -394,7 +394,7 @@ public class GameManager : MonoBehaviour
             {
                 BinaryFormatter bf = new BinaryFormatter();
                 bf.Binder = new SaveDataBinder();
-                FileStream file = File.Open(dataPath + "/shaderassets.bin", FileMode.Open);
+                using FileStream file = File.Open(dataPath + "/shaderassets.bin", FileMode.Open);
                 playerStats = (PlayerStats)bf.Deserialize(file);
                 cardsAmount = playerStats.cards;
                 file.Close();
@@ -463,7 +463,7 @@ public class GameManager : MonoBehaviour
         {
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new SaveDataBinder();
-            FileStream file = File.Open(dataPath + "/memorycache.bin", FileMode.Open);
+            using FileStream file = File.Open(dataPath + "/memorycache.bin", FileMode.Open);
             playerData = (PlayerData)bf.Deserialize(file);
             file.Close();
         }

@@ -121,7 +121,7 @@ public class TimeManager : MonoBehaviour
             return;
         }
 
-        time += lastAmount + amountDelta;
+        time += (lastAmount + amountDelta) * 2;
 
         if (time > timeSlider.maxValue)
         {

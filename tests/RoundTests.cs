@@ -74,6 +74,12 @@ public class RoundTests
         Assert.Equal(second, screen.Split('\n').First(l => l.StartsWith("cars ahead")).Split(' ')[2]);
         Assert.DoesNotContain("TutorialText", screen);
         Assert.True(time.value < full + 60);
+        Play.Do("wait 2"); // below the cap, a helper car's knock adds twice a hit's time
+        float before = time.value;
+        TimeManager.singleton.PlusTime();
+        float hit = time.value - before;
+        TimeManager.singleton.PlusTimeDouble();
+        Assert.Equal(2 * hit, time.value - before - hit, 3);
         for (int i = 0; i < 16; i++) screen = Play.Hit();
         Assert.Equal(1, Play.Game.player.GetCarsKilledNUmber() / 17);
         Assert.Contains($"Distance: {Play.Game.distance}", screen);
