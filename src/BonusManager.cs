@@ -35,7 +35,7 @@ public class BonusManager : MonoBehaviour
     private Coroutine timeFreezeBonus;
     private Coroutine carHelpersBonus;
     private Coroutine nitroBoostBonus;
-    private Coroutine moveReversBonus;
+    private Coroutine moveReverseBonus;
 
     private int currentBonusID;
     private ParticleSystem.MainModule main;
@@ -191,8 +191,8 @@ public class BonusManager : MonoBehaviour
         }
         else if (currentBonusID == 5)
         {
-            if (moveReversBonus != null) StopCoroutine(moveReversBonus);
-            moveReversBonus = StartCoroutine(StartMoveReverse());
+            if (moveReverseBonus != null) StopCoroutine(moveReverseBonus);
+            moveReverseBonus = StartCoroutine(StartMoveReverse());
             TimeManager.singleton.SetBonusMaxTime(bonusTime);
         }
         else if (currentBonusID == 6)
@@ -218,7 +218,7 @@ public class BonusManager : MonoBehaviour
         player.enabled = false;
         CarManager.singleton.StartCarDestroyBonus();
         yield return bonusEffect;
-        CarManager.singleton.StopCarDestryBonus();
+        CarManager.singleton.StopCarDestroyBonus();
         player.enabled = true;
         carHelpersAnimator.SetBool(animStateHelp, false);
         yield return null;
@@ -276,7 +276,7 @@ public class BonusManager : MonoBehaviour
         CancelInvoke();
         bonusObj.Deactivate();
         TimeManager.singleton.SetFreezeTime(false);
-        CarManager.singleton.StopCarDestryBonus();
+        CarManager.singleton.StopCarDestroyBonus();
         carHelpersAnimator.SetBool(animStateHelp, false);
         player.enabled = true;
         EnvironmentManager.singleton.SetStartSpeed();

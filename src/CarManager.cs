@@ -140,12 +140,12 @@ public class CarManager : MonoBehaviour
     /// Each car type has its own pool of fake cars, used round-robin; type 0 uses the first pool
     /// and every other type uses the second.
     /// </summary>
-    public void ShowDeadEffect(int _carType, Vector3 _position, int _orienation)
+    public void ShowDeadEffect(int _carType, Vector3 _position, int _orientation)
     {
         if(_carType == 0)
         {
             fakeCarsOne[fakeCarIndexOne].SetActiveTrue(_position);
-            fakeCarsOne[fakeCarIndexOne].ShowDeadAnimation(_orienation);
+            fakeCarsOne[fakeCarIndexOne].ShowDeadAnimation(_orientation);
             fakeCarIndexOne++;
             if(fakeCarIndexOne > fakeCarsOne.Length - 1)
             {
@@ -155,7 +155,7 @@ public class CarManager : MonoBehaviour
         else
         {
             fakeCarsTwo[fakeCarIndexTwo].SetActiveTrue(_position);
-            fakeCarsTwo[fakeCarIndexTwo].ShowDeadAnimation(_orienation);
+            fakeCarsTwo[fakeCarIndexTwo].ShowDeadAnimation(_orientation);
             fakeCarIndexTwo++;
             if (fakeCarIndexTwo > fakeCarsTwo.Length - 1)
             {
@@ -208,7 +208,7 @@ public class CarManager : MonoBehaviour
         carDestroyBonus = StartCoroutine(CarDestroyBonus());
     }
 
-    public void StopCarDestryBonus()
+    public void StopCarDestroyBonus()
     {
         if(carDestroyBonus != null)
         {

@@ -95,13 +95,13 @@ public class GameManager : MonoBehaviour
             crdAmount = value + offset;
         }
     }
-    int interstitialCount, rewarderCount, coinsCount;
+    int interstitialCount, rewardedCount, coinsCount;
     int offset, crdAmount;
     const int startDistanceStep = 3;
     const int cardsThreshold = 50;
     const int interstitialThreshold = 5;
     int distanceStep = startDistanceStep;
-    int rewarderThreshold = 10;
+    int rewardedThreshold = 10;
     int coinsThreshold = 30;
     WaitForSeconds smallUpdate = new WaitForSeconds(0.3f), secondsToOdometer;
     Canvases canvases;
@@ -236,8 +236,8 @@ public class GameManager : MonoBehaviour
                 }
             }
 
-            ++rewarderCount;
-            if (rewarderCount >= rewarderThreshold && coinsCount >= coinsThreshold)
+            ++rewardedCount;
+            if (rewardedCount >= rewardedThreshold && coinsCount >= coinsThreshold)
             {
                 // Also needs at least 10 rounds and 30 coins since NullRewardedStats; if the ad is
                 // not loaded the button is left as it was.
@@ -294,7 +294,7 @@ public class GameManager : MonoBehaviour
 
     public void NullRewardedStats()
     {
-        rewarderCount = 0;
+        rewardedCount = 0;
         coinsCount = 0;
     }
 
@@ -355,7 +355,7 @@ public class GameManager : MonoBehaviour
 
             if (!PlayerPrefs.HasKey("Lang"))
             {
-                SettingsManager.singleton.StarttMaximumSettings();
+                SettingsManager.singleton.StartMaximumSettings();
             }
             else
             {
@@ -418,9 +418,9 @@ public class GameManager : MonoBehaviour
                 playerStats.maxDistance = distance;
             }
 
-            if (player.GetCarsKilledNUmber() > playerStats.maxCarCrashed)
+            if (player.GetCarsKilledNumber() > playerStats.maxCarCrashed)
             {
-                playerStats.maxCarCrashed = player.GetCarsKilledNUmber();
+                playerStats.maxCarCrashed = player.GetCarsKilledNumber();
             }
         }
 
@@ -439,9 +439,9 @@ public class GameManager : MonoBehaviour
                 playerStats.maxDistance = distance;
             }
 
-            if (player.GetCarsKilledNUmber() > playerStats.maxCarCrashed)
+            if (player.GetCarsKilledNumber() > playerStats.maxCarCrashed)
             {
-                playerStats.maxCarCrashed = player.GetCarsKilledNUmber();
+                playerStats.maxCarCrashed = player.GetCarsKilledNumber();
             }
         }
 

@@ -164,7 +164,7 @@ public class Player : MonoBehaviour {
 		playerSource.PlayOneShot(roundStart);
 	}
 
-	public int GetCarsKilledNUmber() {
+	public int GetCarsKilledNumber() {
 		return carsKilled;
 	}
 

@@ -10,7 +10,7 @@ public class PurchaseButtonUI : MonoBehaviour {
 	private StringBuilder errorString = new StringBuilder("GARAGE 1");
 	private static readonly string space = " ";
 	private static readonly string metres = "m";
-	private static readonly string multiplyier = "x";
+	private static readonly string multiplier = "x";
 	private char starChar = '★';
 
 	public void SetBuyItem() {

@@ -92,7 +92,7 @@ public class SettingsManager : MonoBehaviour
         SaveOptions();
     }
 
-    public void StarttMaximumSettings()
+    public void StartMaximumSettings()
     {
         if (Application.systemLanguage == SystemLanguage.Russian)
         {

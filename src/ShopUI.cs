@@ -39,14 +39,14 @@ public class ShopUI : MonoBehaviour
 
 	private bool car = true;
 
-	private Button buyButttonComponent;
+	private Button buyButtonComponent;
 
   
 	private static readonly string newLevelTrigger = "Popup";
 
 	private void Awake()
     {
-		buyButttonComponent = buyButton.GetComponent<Button>();
+		buyButtonComponent = buyButton.GetComponent<Button>();
 		normalColor = garageBtn.color;
     }
 
@@ -111,7 +111,7 @@ public class ShopUI : MonoBehaviour
 		equipButton.SetActive(false);
 		hiddenCar.SetActive(false);
 		// Reset on every call because the previous item may have disabled it.
-		buyButttonComponent.interactable = true;
+		buyButtonComponent.interactable = true;
 		if(car)
         {
 			garageBtn.color = normalColor;
@@ -149,7 +149,7 @@ public class ShopUI : MonoBehaviour
 				currentCost = consCars[i].cost;
 				if(currentCost > GameManager.singleton.cardsAmount)
 				{
-					buyButttonComponent.interactable = false;
+					buyButtonComponent.interactable = false;
 					buyButton.GetComponent<PurchaseButtonUI>().SetBuyItem();
 				}
 				else
@@ -161,7 +161,7 @@ public class ShopUI : MonoBehaviour
 				// shows 3000 and unlocks at maxDistance 3000.
 				if (currentCost < 0)
 				{
-					buyButttonComponent.interactable = false;
+					buyButtonComponent.interactable = false;
 				    buyButton.GetComponent<PurchaseButtonUI>().SetAchievmentCarMsg((int)currentCost);
 				    buyButton.SetActive(true);
 				    equipButton.SetActive(false);
@@ -230,7 +230,7 @@ public class ShopUI : MonoBehaviour
 
 					if (currentCost > GameManager.singleton.cardsAmount) 
 					{
-						buyButttonComponent.interactable = false;
+						buyButtonComponent.interactable = false;
 					}
 
 					// A car's level may exceed the garage index by at most one; with garage 0, a
@@ -240,7 +240,7 @@ public class ShopUI : MonoBehaviour
 						objLevel.text = GameManager.singleton.playerData.cars[i].ToString();
 						objLevelSlider.value = GameManager.singleton.playerData.cars[i];
 						buyButton.GetComponent<PurchaseButtonUI>().SetErrorMessage();
-						buyButttonComponent.interactable = false;
+						buyButtonComponent.interactable = false;
 						buyButton.SetActive(true);
 						return;
 					}
@@ -292,7 +292,7 @@ public class ShopUI : MonoBehaviour
 			{
 				if (currentCost > GameManager.singleton.cardsAmount)
 				{
-					buyButttonComponent.interactable = false;
+					buyButtonComponent.interactable = false;
 				}
 				locked.enabled = true;
 				buyButton.SetActive(true);
@@ -312,7 +312,7 @@ public class ShopUI : MonoBehaviour
 			if(i > GameManager.singleton.playerData.currentGarage + 1)
             {
 				buyButton.GetComponent<PurchaseButtonUI>().SetErrorMessage();
-				buyButttonComponent.interactable = false;
+				buyButtonComponent.interactable = false;
             }
 		}
 
@@ -378,7 +378,7 @@ public class ShopUI : MonoBehaviour
         {
 			// Counts cars owned before this purchase: 1–4 unlocks the first achievement, 5–14 the
 			// second, 15 or more the third.
-			int number = NumberOffPurchasedCars();
+			int number = NumberOfPurchasedCars();
 			if(number >= 1 && number < 5)
 			{
 				GPManager.singleton.UnlockAchievment("ACHIEVEMENT_ID_1");
@@ -456,7 +456,7 @@ public class ShopUI : MonoBehaviour
         }
     }
 
-	int NumberOffPurchasedCars()
+	int NumberOfPurchasedCars()
 	{
 		int count = 0;
 		// Starts at 1, so car 0 is never counted.

@@ -8,7 +8,7 @@ public class BonusAdsTests
 {
     static Slider Timer => Play.Find<TimeManager>().GetComponentInChildren<Slider>();
     static EnvironmentManager Road => Play.Find<EnvironmentManager>();
-    static int Kills => Play.Game.player.GetCarsKilledNUmber();
+    static int Kills => Play.Game.player.GetCarsKilledNumber();
 
     /// <summary>Seeded before the boot, so the whole run (lanes, bonuses) repeats exactly.</summary>
     static void Map(int seed)

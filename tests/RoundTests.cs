@@ -81,7 +81,7 @@ public class RoundTests
         TimeManager.singleton.PlusTimeDouble();
         Assert.Equal(2 * hit, time.value - before - hit, 3);
         for (int i = 0; i < 16; i++) screen = Play.Hit();
-        Assert.Equal(1, Play.Game.player.GetCarsKilledNUmber() / 17);
+        Assert.Equal(1, Play.Game.player.GetCarsKilledNumber() / 17);
         Assert.Contains($"Distance: {Play.Game.distance}", screen);
         Assert.Contains("Cards: 1", screen); // one card per 50 m
         Play.Do("wait 0.5");
