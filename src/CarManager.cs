@@ -222,18 +222,18 @@ public class CarManager : MonoBehaviour
     /// </summary>
     IEnumerator CarDestroyBonus()
     {
-        int temp = index + 2;
-        int tempIndex = index;
+        int target = index + 2;
+        int startIndex = index;
 
         yield return stepTimeUpdateDouble;
 
-        // Wraps the offset around the ring: with 5 cars and index 4, temp 6 becomes (4 + 2) mod 5 = 1.
-        if (temp > cars.Length - 1)
+        // Wraps the offset around the ring: with 5 cars and index 4, target 6 becomes (4 + 2) mod 5 = 1.
+        if (target > cars.Length - 1)
         {
-            temp = temp % numberOfCars;
+            target = target % numberOfCars;
         }
-        cars[temp].ShowDieEffect();
-        cars[temp].DestroyCar();
+        cars[target].ShowDieEffect();
+        cars[target].DestroyCar();
         TimeManager.singleton.PlusTimeDouble();
 
         NextIteration();
@@ -242,22 +242,22 @@ public class CarManager : MonoBehaviour
 
         // Uses the index saved before the first NextIteration, since index has moved on by one by
         // now.
-        temp = tempIndex + 1;
+        target = startIndex + 1;
 
-        if (temp > cars.Length - 1)
+        if (target > cars.Length - 1)
         {
-            temp = 0;
+            target = 0;
         }
-        cars[temp].ShowDieEffect();
-        cars[temp].DestroyCar();
+        cars[target].ShowDieEffect();
+        cars[target].DestroyCar();
         TimeManager.singleton.PlusTimeDouble();
 
         NextIteration();
 
         yield return stepTimeUpdateDouble;
 
-        cars[tempIndex].ShowDieEffect();
-        cars[tempIndex].DestroyCar();
+        cars[startIndex].ShowDieEffect();
+        cars[startIndex].DestroyCar();
         TimeManager.singleton.PlusTimeDouble();
 
         NextIteration();

@@ -11,18 +11,18 @@ public class Outputtext : MonoBehaviour {
 	public string[] phrase;
 	public float[] time;
 	public Text show;
-	private LanguageManager thisMan;
+	private LanguageManager languageManager;
 
 	private void OnEnable() {
-		if(thisMan == null) {
-			thisMan = LanguageManager.Instance;
+		if(languageManager == null) {
+			languageManager = LanguageManager.Instance;
 		}
 		// If the saved language fails to load, it falls back to "en-US".
 		try {
-			thisMan.ChangeLanguage(SettingsManager.singleton.language);
+			languageManager.ChangeLanguage(SettingsManager.singleton.language);
 		}
 		catch {
-			thisMan.ChangeLanguage("en-US");
+			languageManager.ChangeLanguage("en-US");
 		}
 
 		if(time.Length==0) ShowInstantly();
@@ -34,7 +34,7 @@ public class Outputtext : MonoBehaviour {
 			if (this.enabled == false){
 				break;
 			}
-			show.text = thisMan.GetTextValue(phrase[i]);
+			show.text = languageManager.GetTextValue(phrase[i]);
 			// time[i] is read for each phrase, so time needs at least as many entries as phrase.
 			if(time.Length != 0) yield return new WaitForSeconds(time[i]);
 		}
@@ -45,7 +45,7 @@ public class Outputtext : MonoBehaviour {
 	}
 
 	private void ShowInstantly() {
-		show.text = thisMan.GetTextValue(phrase[0]);
+		show.text = languageManager.GetTextValue(phrase[0]);
 	}
 
 	public void Stop() {
@@ -54,15 +54,15 @@ public class Outputtext : MonoBehaviour {
 
 	// return translated text from localization file
 	public string GetPhrase() {
-		if(thisMan == null) {
-			thisMan = LanguageManager.Instance;
+		if(languageManager == null) {
+			languageManager = LanguageManager.Instance;
 		}
 		try {
-			thisMan.ChangeLanguage(SettingsManager.singleton.language);
+			languageManager.ChangeLanguage(SettingsManager.singleton.language);
 		}
 		catch {
-			thisMan.ChangeLanguage("en-US");
+			languageManager.ChangeLanguage("en-US");
 		}
-		return thisMan.GetTextValue(phrase[0]);
+		return languageManager.GetTextValue(phrase[0]);
 	}
 }

@@ -31,7 +31,7 @@ public class Player : MonoBehaviour {
 	private RaycastHit hit;
 	private Car hitCar;
 	private Animator anim;
-	private int temp;
+	private int hitParticleIndex;
 	private int carsKilled;
 	private int mistakesCount;
 	private int btnThreshold;
@@ -105,18 +105,18 @@ public class Player : MonoBehaviour {
 				carsKilled++;
 				// Hides the previous hit effect before a random one is picked, so only one is
 				// shown at a time.
-				hitParticles[temp].gameObject.SetActive(false);
+				hitParticles[hitParticleIndex].gameObject.SetActive(false);
 				if(sign>0) { // взмах вправо
 					anim.SetTrigger(animRight);
-					temp = Random.Range(0,hitParticles.Length);
-					hitParticles[temp].localPosition = rightParticles;
-					hitParticles[temp].gameObject.SetActive(true);
+					hitParticleIndex = Random.Range(0,hitParticles.Length);
+					hitParticles[hitParticleIndex].localPosition = rightParticles;
+					hitParticles[hitParticleIndex].gameObject.SetActive(true);
 				}
 				else { // влево
 					anim.SetTrigger(animLeft);
-					temp = Random.Range(0,hitParticles.Length);
-					hitParticles[temp].localPosition = leftParticles;
-					hitParticles[temp].gameObject.SetActive(true);
+					hitParticleIndex = Random.Range(0,hitParticles.Length);
+					hitParticles[hitParticleIndex].localPosition = leftParticles;
+					hitParticles[hitParticleIndex].gameObject.SetActive(true);
 				}
 				hitCar.DestroyCar();
 				CarManager.singleton.NextIteration();
@@ -211,10 +211,10 @@ public class Player : MonoBehaviour {
 	}
 
 	public void ShowDieEffect() {
-		hitParticles[temp].gameObject.SetActive(false);
-		temp = Random.Range(0,hitParticles.Length);
-		hitParticles[temp].localPosition = centerParticles;
-		hitParticles[temp].gameObject.SetActive(true);
+		hitParticles[hitParticleIndex].gameObject.SetActive(false);
+		hitParticleIndex = Random.Range(0,hitParticles.Length);
+		hitParticles[hitParticleIndex].localPosition = centerParticles;
+		hitParticles[hitParticleIndex].gameObject.SetActive(true);
 	}
 
 	public void ShowDeadAnimation(int _orientation) {

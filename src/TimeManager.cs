@@ -156,13 +156,13 @@ public class TimeManager : MonoBehaviour
         timeSlider.value = time;
     }
 
-    public void SetBonusMaxTime(float time)
+    public void SetBonusMaxTime(float _maxBonusTime)
     {
-        if(time == 0)
+        if(_maxBonusTime == 0)
         {
             bonusSlider.value = 0;
         }
-        maxBonusTime = time;
-        bonusTime = time;
+        maxBonusTime = _maxBonusTime;
+        bonusTime = _maxBonusTime;
     }
 }
