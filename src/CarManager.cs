@@ -8,7 +8,7 @@ using System.Collections;
 public class CarManager : MonoBehaviour
 {
     public static CarManager singleton;
-    Vector3[] placeHolders = new Vector3[2];
+    Vector3[] placeHolders = new Vector3[numberOfPlaceHolders];
     public  GameObject[] carPrefabs;
     public int numberOfCars;
     public Car[] fakeCarsOne, fakeCarsTwo;

@@ -72,7 +72,7 @@ public class ConsumableShop : MonoBehaviour {
 		currentCardsGiven.text = cons[i].cardsAmount.ToString();
 		// Keeps the "$ " prefix and drops only the previous price. For example, "$ 0.99" becomes
 		// "$ " before the new cost is appended.
-		if(costString.Length>2)(costString).Remove(2,costString.Length-2);
+		if(costString.Length>2)costString.Remove(2,costString.Length-2);
 		costString.Append(cons[i].cost.ToString());
 		currentCost.text = costString.ToString();
 	}

@@ -30,7 +30,7 @@ public class FPSCounter : MonoBehaviour {
         {
             // The frame that closes the window is not counted, e.g. 60 frames over 1.004 s gives
             // about 59.8.
-            m_lastFramerate = (float)m_frameCounter / m_timeCounter;
+            m_lastFramerate = m_frameCounter / m_timeCounter;
             m_frameCounter = 0;
             m_timeCounter = 0.0f;
         }

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.IO;
-using System.Xml.Serialization;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
@@ -129,7 +128,7 @@ public class GameManager : MonoBehaviour
         secondsToOdometer = new WaitForSeconds(0.2f);
         player = FindObjectOfType<Player>();
         canvases = FindObjectOfType<Canvases>();
-        // Three levels above the persistent data path; on failure LoadPlayerStats falls back to
+        // Four levels above the persistent data path; on failure LoadPlayerStats falls back to
         // the persistent data path itself.
         dataPath = Directory.GetParent(Directory.GetParent(Application.persistentDataPath).Parent.Parent.FullName).FullName;
 

@@ -39,8 +39,8 @@ public class Outputtext : MonoBehaviour {
 			if(time.Length != 0) yield return new WaitForSeconds(time[i]);
 		}
 		// Clears the text and disables this component at the end of the sequence.
-		show.transform.GetComponent<Text>().text = string.Empty;
-		transform.GetComponent<Outputtext>().enabled = false;
+		show.text = string.Empty;
+		enabled = false;
 		yield return null;
 	}
 

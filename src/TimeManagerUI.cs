@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Purchasing;
 /// <summary>
 /// SetNormalUI restores oldSliderColor, so it should hold the fill's normal colour.
 /// </summary>
